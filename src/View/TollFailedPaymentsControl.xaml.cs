@@ -1,0 +1,64 @@
+using System.Windows.Controls;
+using System.Windows.Input;
+using DalroDex.Core.Entity;
+using DalroDex.ViewModel;
+
+namespace DalroDex.View;
+
+public partial class TollFailedPaymentsControl : UserControl
+{
+    public TollFailedPaymentsControl()
+    {
+        InitializeComponent();
+    }
+    
+    private void FailedPaymentsDataGridNotAssigned_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (DataContext is TollFailedPaymentViewModel vm)
+        {
+            // Only the not-assigned list is cleared; selections in the assigned grid stay in their
+            // own list.
+            vm.SelectedTollFailedPayments.Clear();
+            
+            foreach (var item in FailedPaymentsDataGridNotAssigned.SelectedItems)
+            {
+                if (item is VerraTollDailyPaymentInfoRequest tagVehicleBinding)
+                {
+                    vm.SelectedTollFailedPayments.Add(tagVehicleBinding);
+                }
+            }
+
+        }
+    }
+    
+    
+    private void FailedPaymentsDataGridAssigned_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (DataContext is TollFailedPaymentViewModel vm)
+        {
+            // Rebuilt on every change, so the list matches the assigned grid, deselections
+            // included; rows of other types are dropped.
+            vm.SelectedTollAssignedFailedPayments.Clear();
+            
+            foreach (var item in FailedPaymentsDataGridAssigned.SelectedItems)
+            {
+                if (item is VerraTollDailyPaymentInfoRequest tagVehicleBinding)
+                {
+                    vm.SelectedTollAssignedFailedPayments.Add(tagVehicleBinding);
+                }
+            }
+
+        }
+    }
+    
+    /// <summary>
+    /// Shared by both grids; it cannot tell which grid was double-clicked and passes no parameter.
+    /// </summary>
+    private void FailedPaymentsDataGrid_OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
+    {
+        if (DataContext is TollFailedPaymentViewModel vm)
+        {
+            vm.ShowInvoiceCommandAsync.ExecuteAsync(null);
+        }
+    }
+}
