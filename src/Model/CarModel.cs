@@ -489,7 +489,7 @@ namespace DalroDex.Model
         /// <summary>
         /// Maps Car to CarDetailRequest for upload
         /// </summary> 
-        internal async Task<CarDetailsRequest> MapCarToCarDetail(Car car, string saveType)
+        internal async Task<CarDetailsRequest> MapCarToCarDetail(Car car, string saveType = null)
         {
             // Monthly cars send Year 0 and no insurance ids, whatever the car holds. PlateNumber
             // and PlateNumberState.Abbreviation must be non-null, because this initializer runs

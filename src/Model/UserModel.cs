@@ -18,7 +18,7 @@ namespace DalroDex.Model
         /// as a taken address. showMessage only silences the "already registered" dialog, and error
         /// dialogs always appear.
         /// </summary>
-        internal async Task<bool> CheckEmailAsync(string email, bool showMessage)
+        internal async Task<bool> CheckEmailAsync(string email, bool showMessage = false)
         {
             string baseUrl = Singleton.BaseUrl + $"/Users/emails/free";
 

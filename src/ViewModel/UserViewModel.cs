@@ -377,8 +377,8 @@ namespace DalroDex.ViewModel
         {
             // The assignments inside the arguments also write the properties. Every submission
             // resets CompanyId and Company to null and IsCompany to false before sending. The
-            // email is sent as the user id.
-            var response = await _userModel.CreateUserAsync(id: Email, password: Password, firstName: FirstName,
+            // email is sent as the new user's email.
+            var response = await _userModel.CreateUserAsync(email: Email, password: Password, firstName: FirstName,
                                                             lastName: LastName, middleName: MiddleName,
                                                             companyId: CompanyId = null, company: Company = null,
                                                             isCompany: IsCompany = false, zipCode: ZipCode, phone: PhoneNumber,
@@ -736,7 +736,7 @@ namespace DalroDex.ViewModel
 
             Singleton.Instance.IsBusy = true;
             
-            var result = await _bookingModel.CancelBookingRequestAsync(booking.Id, UserRole.Owner, FirstName, LastName, UserCancellationType: CancelType.None);
+            var result = await _bookingModel.CancelBookingRequestAsync(booking.Id, UserRole.Owner, FirstName, LastName, cancelType: CancelType.None);
 
             Singleton.Instance.IsBusy = false;
 

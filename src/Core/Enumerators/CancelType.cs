@@ -1,0 +1,9 @@
+namespace DalroDex.Core.Enumerators;
+
+/// <summary>
+/// Who or what cancels a booking.
+/// </summary>
+public enum CancelType
+{
+    None
+}
