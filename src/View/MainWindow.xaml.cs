@@ -1,11 +1,14 @@
 using System.Windows;
 using System.Windows.Controls;
 using DalroDex.Core;
+using DalroDex.Core.Entity;
+using DalroDex.ViewModel;
 
 namespace DalroDex.View;
 
 /// <summary>
-/// The main form, shown after sign-in through Singleton.MainForm.
+/// The main form, shown after sign-in through Singleton.MainForm. Its view models load their data
+/// with the sign-in token as soon as they are created.
 /// </summary>
 public partial class MainWindow : Window
 {
@@ -14,6 +17,11 @@ public partial class MainWindow : Window
         InitializeComponent();
         // The default address for new rows can be shown once the car listing has supplied one.
         Singleton.Instance.ShowAddress = () => ButtonAddress.IsEnabled = true;
+
+        // One fleet view model serves the vehicles tab and the plates tab.
+        var carViewModel = new CarViewModel { DataSourceTaskedVehiclesSetFocus = TaskedVehiclesSetRowFocus };
+        VehiclesTab.DataContext = carViewModel;
+        PlatesTab.Content = new PlateListingControl(carViewModel);
     }
 
     private void MainTabControl_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -29,5 +37,41 @@ public partial class MainWindow : Window
     private void ButtonAddress_OnClick(object sender, RoutedEventArgs e)
     {
         new WindowAddress { Owner = this }.ShowDialog();
+    }
+
+    private void TaskedVehiclesSetRowFocus()
+    {
+        if (VehiclesTab.DataContext is not CarViewModel viewModel)
+        {
+            return;
+        }
+        // Selects the last not-booked vehicle, which is the row NewVehicleRow has just added.
+        TaskedVehiclesGrid.SelectedIndex = viewModel.DataSourceTaskedVehicles.Count - 1;
+        TaskedVehiclesGrid.Focus();
+    }
+
+    /// <summary>
+    /// Applies a type or insurance the user picked to the selected row. These boxes only show the
+    /// row's value, so changing the selected row never writes to a row.
+    /// </summary>
+    private void DetailsComboBox_OnDropDownClosed(object sender, EventArgs e)
+    {
+        if (sender is not ComboBox comboBox || VehiclesTab.DataContext is not CarViewModel { SelectedItemRow: { } row })
+        {
+            return;
+        }
+        switch (comboBox.SelectedItem)
+        {
+            case CarType type:
+                row.Type.Id = type.Id;
+                row.Type.Name = type.Name;
+                break;
+            case CarInsurance insurance when comboBox.Tag is "FullCoverage":
+                row.FullCoverageInsurance = new CarInsurance { Id = insurance.Id, Name = insurance.Name };
+                break;
+            case CarInsurance insurance:
+                row.Insurance = new CarInsurance { Id = insurance.Id, Name = insurance.Name };
+                break;
+        }
     }
 }

@@ -68,9 +68,9 @@ public partial class PlateListingControl : UserControl
         {
             return;
         }
-        // Selects the last row; for example, 5 items gives index 4. An empty list gives -1, which
-        // clears the selection.
-        var index = viewModel.DataSourceTaskedVehicles.Count - 1;
+        // Selects the last not-booked plate, which is the row NewPlateRow has just added; for
+        // example, 5 plates give index 4. An empty list gives -1, which clears the selection.
+        var index = viewModel.DataSourceTaskedPlates.Count - 1;
         UnassignedPlatesGrid.SelectedIndex = index;
         UnassignedPlatesGrid.Focus();
     }

@@ -261,6 +261,7 @@ public class CarViewModel : ObservableObject {
     public IRelayCommand NewPlateRowCommand => new RelayCommand(NewPlateRow, CanExecuteNewPlateRowCommand);
     public IRelayCommand ShowPlateListingGridDetailsCommand => new RelayCommand(() => PlateListingGridDetailsVisibility = PlateListingGridDetailsVisibility == Visibility.Collapsed ? Visibility.Visible : Visibility.Collapsed);
     public IRelayCommand CancelRequestShipTagCommand => new RelayCommand<string>(CancelRequestShipTag);
+    public IRelayCommand ShowItemDetailsCommand => new RelayCommand<object>(param => ShowItemDetails(param!));
 
     #endregion Commands
 
