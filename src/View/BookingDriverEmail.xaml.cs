@@ -13,5 +13,6 @@ public partial class BookingDriverEmail : Window
     {
         InitializeComponent();
         DataContext = new UserViewModel { CarDetails = car };
+        TextBlockCar.Text = $"{car.Title}  [{car.PlateNumber}]";
     }
 }
