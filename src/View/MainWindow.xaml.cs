@@ -22,6 +22,8 @@ public partial class MainWindow : Window
         var carViewModel = new CarViewModel { DataSourceTaskedVehiclesSetFocus = TaskedVehiclesSetRowFocus };
         VehiclesTab.DataContext = carViewModel;
         PlatesTab.Content = new PlateListingControl(carViewModel);
+        FailedTollPaymentsTab.Content = new TollFailedPaymentsControl { DataContext = new TollFailedPaymentViewModel() };
+        CompleteTollPaymentsTab.Content = new TollCompletePaymentsControl { DataContext = new TollCompletePaymentsViewModel() };
     }
 
     private void MainTabControl_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
