@@ -1,0 +1,32 @@
+using DalroDex.Core.Entity;
+using DalroDex.Core.Enumerators;
+using DalroDex.ViewModel;
+
+namespace DalroDex.Tests;
+
+public class ViewModelTests
+{
+    [Theory]
+    [InlineData("5551234", "555-1234")]
+    [InlineData(" 5551234567 ", "(555) 123-4567")]
+    [InlineData("15551234567", "1-555-123-4567")]
+    [InlineData("555123", "555123")]
+    public void PhoneNumber_IsFormattedByItsLength(string typed, string shown)
+    {
+        var viewModel = new UserViewModel { PhoneNumber = typed };
+
+        Assert.Equal(shown, viewModel.PhoneNumber);
+    }
+
+    [Fact]
+    public void BookingViewModel_TrimsTexts_TurnsNullsIntoEmpty_AndRefusesNoBooking()
+    {
+        var viewModel = new BookingViewModel(new BookingsDTO { BookingId = "  b1 ", Status = BookingStatus.Approved, CarTitle = null });
+
+        Assert.Equal("b1", viewModel.BookingId);
+        Assert.Equal(string.Empty, viewModel.CarTitle);
+        Assert.Null(viewModel.MinimumReservationDays);
+        Assert.Equal(BookingStatus.Approved, viewModel.Status);
+        Assert.Throws<ArgumentNullException>(() => new BookingViewModel(null!));
+    }
+}
