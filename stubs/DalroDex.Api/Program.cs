@@ -58,6 +58,8 @@ object UserView(User u) => new { u.Id, u.Email, u.Phone, u.FirstName, u.LastName
 
 // A charge is never paid: no active card is an invalid account, an active one is declined.
 string Charge(Payment p) => CardsOf(p.PayerId).Any(x => x.IsActive) ? "Your card was declined" : "Invalid account";
+// Where a payment stands: queued (shown as the caller's text), charged, or failed as seeded.
+string Outcome(Payment p, string whileQueued) => p.Queued ? whileQueued : p.Charged ? Charge(p) : "Payment failed";
 
 object BookingView(Booking b)
 {
@@ -408,10 +410,10 @@ app.MapGet("/TollPayment/get-failed-payments", (HttpContext c) =>
 app.MapGet("/TollPayment/get-complete-payments", (HttpContext c) =>
 {
     var ownerId = c.Request.QueryString.Value?.TrimStart('?');
-    return Answer(db.Payments.Where(x => x.OwnerId == ownerId && x.Complete).Select(x => new
+    return Answer(db.Payments.Where(x => x.OwnerId == ownerId && x.Complete).Select(x =>
     {
-        x.Id, PaymentFlowId = x.PayerId, CarById(x.CarId)!.VIN, PlateNumber = CarById(x.CarId)!.CarPlateNumber, Total = x.Amount,
-        DateCreated = x.DateDeployed, Details = "Payment completed"
+        var car = CarById(x.CarId)!;
+        return new { x.Id, PaymentFlowId = x.PayerId, car.VIN, PlateNumber = car.CarPlateNumber, Total = x.Amount, DateCreated = x.DateDeployed, Details = "Payment completed" };
     }).ToList());
 });
 
@@ -437,7 +439,7 @@ app.MapPost("/TollPayment/get-payments-by-id", async (HttpContext c) =>
     var results = new List<object>();
     foreach (var payment in db.Payments.Where(x => ids.Contains(x.Id)))
     {
-        results.Add(new { payment.Id, Details = payment.Queued ? "unprocessed" : payment.Charged ? Charge(payment) : "Payment failed" });
+        results.Add(new { payment.Id, Details = Outcome(payment, "unprocessed") });
         payment.Charged |= payment.Queued;
         payment.Queued = false;
     }
@@ -450,7 +452,7 @@ app.MapPost("/TollPayment/get-payments-by-paymentIdList", async (HttpContext c) 
     return Answer(db.Payments.Where(x => ids.Contains(x.Id)).Select(x => new
     {
         PaymentId = x.Id, PlateNumber = CarById(x.CarId)!.CarPlateNumber, x.Amount,
-        ProcessStatus = x.Queued ? "Processing" : x.Charged ? Charge(x) : "Payment failed"
+        ProcessStatus = Outcome(x, "Processing")
     }).ToList());
 });
 
