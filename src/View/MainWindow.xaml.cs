@@ -43,13 +43,27 @@ public partial class MainWindow : Window
 
     private void TaskedVehiclesSetRowFocus()
     {
-        if (VehiclesTab.DataContext is not CarViewModel viewModel)
+        // ClearSearchResult calls this on the Plates tab too, where it must not change the row.
+        if (!VehiclesTab.IsSelected || VehiclesTab.DataContext is not CarViewModel viewModel)
         {
             return;
         }
         // Selects the last not-booked vehicle, which is the row NewVehicleRow has just added.
         TaskedVehiclesGrid.SelectedIndex = viewModel.DataSourceTaskedVehicles.Count - 1;
         TaskedVehiclesGrid.Focus();
+    }
+
+    /// <summary>
+    /// Both grids bind SelectedItemRow; the focused grid's row becomes the selected row again, so a
+    /// row still highlighted in one grid after a pick in the other can be picked once more.
+    /// </summary>
+    private void VehiclesGrid_OnGotFocus(object sender, RoutedEventArgs e)
+    {
+        if (sender is DataGrid { SelectedItem: Car row } && VehiclesTab.DataContext is CarViewModel viewModel
+            && viewModel.SelectedItemRow != row)
+        {
+            viewModel.SelectedItemRow = row;
+        }
     }
 
     /// <summary>

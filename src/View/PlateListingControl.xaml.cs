@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using DalroDex.Core.Entity;
 using DalroDex.ViewModel;
 
 namespace DalroDex.View;
@@ -60,6 +61,18 @@ public partial class PlateListingControl : UserControl
             return;
         }
         viewModel.CancelReservationCommand.Execute(null);
+    }
+
+    /// <summary>
+    /// Both grids bind SelectedItemRow; the focused grid's row becomes the selected row again.
+    /// </summary>
+    private void PlatesGrid_OnGotFocus(object sender, RoutedEventArgs e)
+    {
+        if (sender is DataGrid { SelectedItem: Car row } && DataContext is CarViewModel viewModel
+            && viewModel.SelectedItemRow != row)
+        {
+            viewModel.SelectedItemRow = row;
+        }
     }
 
     private void UnassignedPlatesSetRowFocus()

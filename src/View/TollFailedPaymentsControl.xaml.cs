@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using DalroDex.Core.Entity;
@@ -51,6 +52,18 @@ public partial class TollFailedPaymentsControl : UserControl
         }
     }
     
+    /// <summary>
+    /// Both grids bind SelectedTollFailedPayment; the focused grid's row becomes the selected one again.
+    /// </summary>
+    private void FailedPaymentsDataGrid_OnGotFocus(object sender, RoutedEventArgs e)
+    {
+        if (sender is DataGrid { SelectedItem: VerraTollDailyPaymentInfoRequest row } && DataContext is TollFailedPaymentViewModel vm
+            && vm.SelectedTollFailedPayment != row)
+        {
+            vm.SelectedTollFailedPayment = row;
+        }
+    }
+
     /// <summary>
     /// Shared by both grids; it cannot tell which grid was double-clicked and passes no parameter.
     /// </summary>

@@ -371,6 +371,8 @@ public class CarViewModel : ObservableObject {
     private void DataSource_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e) {
         if (e.NewItems != null) {
             foreach (object? item in e.NewItems) {
+                // Clear() raises Reset with no OldItems, so a row added again is unsubscribed first.
+                ((Car)item).PropertyChanged -= Record_PropertyChanged;
                 ((Car)item).PropertyChanged += Record_PropertyChanged;
             }
         }
@@ -939,7 +941,7 @@ public class CarViewModel : ObservableObject {
                     if (record is not null) {
                         // The duplicate-plate check runs only for unsaved rows. Rows in the
                         // assigned grids always exist on the server already.
-                        if (record.Id.StartsWith(NewPropertyName) && !await ValidateLicensePlate(record.PlateNumber)) {
+                        if (record.Id.StartsWith(NewPropertyName) && !await ValidateLicensePlate(record.PlateNumber, DataGridType.CarUnassigned)) {
                             return;
                         }
 
@@ -976,7 +978,7 @@ public class CarViewModel : ObservableObject {
                     // Check if current item is in the Tasked Plates list
                     var record = _dataSourceTaskedPlates.FirstOrDefault(x => x.Id.Equals(item.Key, StringComparison.CurrentCultureIgnoreCase));
                     if (record is not null) {
-                        if (record.Id.StartsWith(NewPropertyName) && !await ValidateLicensePlate(record.PlateNumber)) {
+                        if (record.Id.StartsWith(NewPropertyName) && !await ValidateLicensePlate(record.PlateNumber, DataGridType.PlateUnassigned)) {
                             return;
                         }
 
@@ -1024,19 +1026,19 @@ public class CarViewModel : ObservableObject {
 
     /// <summary>
     /// Any server match for the plate, owned by this owner or by another, rejects the row. Only the
-    /// first match is reported.
+    /// first match is reported, on the info header of the given grid.
     /// </summary>
-    private async Task<bool> ValidateLicensePlate(string plateList) {
+    private async Task<bool> ValidateLicensePlate(string plateList, DataGridType dataGridType) {
         var list = await _model.GetCarListByPlates(plateList);
         if (list.Count > 0) {
             foreach (Car item in list) {
                 if (item.OwnerId == Singleton.Instance.OwnerId) {
                     string message = "License Plate [" + item.PlateNumber + "] is already linked to your account.";
-                    DataGridVehiclesTaskedInfoHeader = message;
+                    SetInfoMessage(dataGridType, message);
                 }
                 else {
                     string message = "License Plate [" + item.PlateNumber + "] is already registered under a different user. Please check your entry or contact support if you believe this is an error.";
-                    DataGridVehiclesTaskedInfoHeader = message;
+                    SetInfoMessage(dataGridType, message);
                 }
 
                 return false;

@@ -76,6 +76,18 @@ public class CarTests
         car.RequestShipTag = true;
         Assert.Equal((true, true, false), (car.TollTagAttached, car.IsExternal, car.RentersTag));
 
+        // "Do Not Request" in the dialog opened by the change unticks it again: its flags stay.
+        var other = new Car();
+        other.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(Car.RequestShipTag) && other.RequestShipTag)
+            {
+                other.RequestShipTag = false;
+            }
+        };
+        other.RequestShipTag = true;
+        Assert.Equal((false, false, true), (other.RequestShipTag, other.IsExternal, other.RentersTag));
+
         Singleton.Instance.CarListingIsLoading = true;
         try
         {

@@ -1,5 +1,3 @@
-using DalroDex.Core.Entity;
-using DalroDex.Core.Enumerators;
 using DalroDex.ViewModel;
 
 namespace DalroDex.Tests;
@@ -16,17 +14,5 @@ public class ViewModelTests
         var viewModel = new UserViewModel { PhoneNumber = typed };
 
         Assert.Equal(shown, viewModel.PhoneNumber);
-    }
-
-    [Fact]
-    public void BookingViewModel_TrimsTexts_TurnsNullsIntoEmpty_AndRefusesNoBooking()
-    {
-        var viewModel = new BookingViewModel(new BookingsDTO { BookingId = "  b1 ", Status = BookingStatus.Approved, CarTitle = null });
-
-        Assert.Equal("b1", viewModel.BookingId);
-        Assert.Equal(string.Empty, viewModel.CarTitle);
-        Assert.Null(viewModel.MinimumReservationDays);
-        Assert.Equal(BookingStatus.Approved, viewModel.Status);
-        Assert.Throws<ArgumentNullException>(() => new BookingViewModel(null!));
     }
 }

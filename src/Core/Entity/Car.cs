@@ -215,16 +215,19 @@ public class Car : BaseModel
           get => _requestShipTag;
           set
           {
-               SetProperty(ref _requestShipTag, value);
                // While a listing is loading, the stored flags are kept as loaded instead of being
                // recomputed.
-               if (Singleton.Instance.CarListingIsLoading)
-                    return;
-               // Setting this always forces a toll tag. RentersTag becomes the inverse of value
-               // and IsExternal equals it, so true gives external and false gives renter's tag.
-               TollTagAttached = true;
-               RentersTag = !value;
-               IsExternal = value;
+               if (!Singleton.Instance.CarListingIsLoading)
+               {
+                    // Setting this always forces a toll tag. RentersTag becomes the inverse of value
+                    // and IsExternal equals it, so true gives external and false gives renter's tag.
+                    // They are written before the change is raised, so a change made from its
+                    // PropertyChanged (the ship-tag dialog) is the one that stays.
+                    TollTagAttached = true;
+                    RentersTag = !value;
+                    IsExternal = value;
+               }
+               SetProperty(ref _requestShipTag, value);
           }
      }
      public string PlateNumber
