@@ -9,10 +9,10 @@ namespace DalroDex.View
     public partial class WindowPaymentByOwnerConfirmation : Window
     {
         /// <summary>
-        /// Starts false, so a window closed without pressing Cancel reads as not canceled to the
+        /// Starts true, so a window closed without pressing Confirm reads as canceled to the
         /// caller.
         /// </summary>
-        internal bool ProcessCanceled {get; private set;}
+        internal bool ProcessCanceled {get; private set;} = true;
         public WindowPaymentByOwnerConfirmation()
         {
             InitializeComponent();
@@ -20,14 +20,14 @@ namespace DalroDex.View
 
         private void ButtonConfirm_OnClick(object sender, RoutedEventArgs e)
         {
-            // Clears any earlier Cancel click so the caller sees a confirmation.
+            // Only Confirm clears the flag, so the caller sees a confirmation.
             ProcessCanceled = false;
             this.Close();
         }
         
         private void ButtonCancel_OnClick(object sender, RoutedEventArgs e)
         {
-            ProcessCanceled = true;
+            this.Close();
         }
     }
 }

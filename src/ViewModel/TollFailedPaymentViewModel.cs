@@ -553,12 +553,14 @@ public class TollFailedPaymentViewModel : ObservableObject
 			}
 		}
 
-		// Loads the current process entries and resets the brush and proceed button, so an earlier
-		// run's state does not show in the new window.
+		// Loads the current process entries and resets the brush, proceed button, info header and
+		// Cancel caption, so an earlier run's state does not show in the new window.
 		var getPaymentResult = await _tollPaymentModel.GetTollProcessedPaymentsByIdListAsync(dailyPaymentIdList);
 		PaymentProcessList = [.. getPaymentResult];
 		PaymentInfoBrush = Brushes.LightYellow;
 		ButtonProceedPaymentEnabled = true;
+		PaymentInfoHeader = "Process was not started...";
+		CancelOrCloseButtonCaption = "Cancel";
 		frm.ShowDialog();
 
 		if (frm.ProcessCancelled)
@@ -854,12 +856,12 @@ public class TollFailedPaymentViewModel : ObservableObject
 
 	/// <summary>
 	/// A null renterId loads the owner's cards. SelectedCard ends on the last active card; if none
-	/// is active, it keeps its previous value. Callers copy _cardList into CardRenterViewList
-	/// themselves.
+	/// is active, it stays cleared. Callers copy _cardList into CardRenterViewList themselves.
 	/// </summary>
 	private async Task GetTollPaymentCards(string? renterId = null)
 	{
 		_cardList.Clear();
+		SelectedCard = null;
 		List<CardDTO> cardsList;
 
 		if (renterId == null)

@@ -58,8 +58,9 @@ object UserView(User u) => new { u.Id, u.Email, u.Phone, u.FirstName, u.LastName
 
 // A charge is never paid: no active card is an invalid account, an active one is declined.
 string Charge(Payment p) => CardsOf(p.PayerId).Any(x => x.IsActive) ? "Your card was declined" : "Invalid account";
-// Where a payment stands: queued (shown as the caller's text), charged, or failed as seeded.
-string Outcome(Payment p, string whileQueued) => p.Queued ? whileQueued : p.Charged ? Charge(p) : "Payment failed";
+// Where a payment stands: queued (shown as the caller's text), or its stored details: as seeded, or
+// the outcome of its last charge.
+string Outcome(Payment p, string whileQueued) => p.Queued ? whileQueued : p.Details;
 
 object BookingView(Booking b)
 {
@@ -157,15 +158,6 @@ app.MapGet("/Users/GetByEmail/{email}", (string email) =>
 });
 
 // Cars
-app.MapPost("/Cars/all", (HttpContext c) => Answer(db.Cars.Where(x => x.OwnerId == Me(c)).Select(x => new
-{
-    x.Id, x.Title, x.Description, ImageURL = x.ImageUrl, Brand = x.CarBrand, x.OwnerId, TypeColor = x.CarTypeColor, TypeName = x.CarType,
-    TypeId = x.CarTypeId, x.Published, MinimumReservationDays = x.MinimumReservationDays ?? 0, PricePerWeek = x.PriceFullTimePerWeek,
-    x.Latitude, x.Longitude, x.PriceFullTimePerWeek, x.PriceDayPerShiftWeek, x.PriceNightPerShiftWeek, x.PriceSecurityDeposit,
-    x.AllowNegotiatingPrice, x.RentalType, x.Rating, x.City, x.State, Model = x.CarModel, x.Year, x.Updated, x.Images, x.IsMonthlyCar,
-    x.IsPedicabCar, x.SeaterType, x.EngineType, x.LiabilityInsurance, x.FullCoverage
-})));
-
 app.MapPost("/Cars/CarList", (HttpContext c) => Answer(db.Cars.Where(x => x.OwnerId == Me(c))));
 
 app.MapGet("/Cars/{carId}", (string carId) =>
@@ -176,11 +168,6 @@ app.MapGet("/Cars/{carId}", (string carId) =>
 app.MapPost("/Cars", async (HttpContext c) =>
 {
     return Answer(Save(await Body<Car>(c.Request), Me(c)));
-});
-
-app.MapPost("/Cars/UploadList", async (HttpContext c) =>
-{
-    return Answer((await Body<List<Car>>(c.Request)).Select(x => Save(x, Me(c))).ToList());
 });
 
 app.MapPost("/Cars/update", async (HttpContext c) =>
@@ -413,7 +400,7 @@ app.MapGet("/TollPayment/get-complete-payments", (HttpContext c) =>
     return Answer(db.Payments.Where(x => x.OwnerId == ownerId && x.Complete).Select(x =>
     {
         var car = CarById(x.CarId)!;
-        return new { x.Id, PaymentFlowId = x.PayerId, car.VIN, PlateNumber = car.CarPlateNumber, Total = x.Amount, DateCreated = x.DateDeployed, Details = "Payment completed" };
+        return new { x.Id, PaymentFlowId = x.PayerId, car.VIN, PlateNumber = car.CarPlateNumber, Total = x.Amount, DateCreated = x.DateDeployed, x.Details };
     }).ToList());
 });
 
@@ -432,7 +419,8 @@ app.MapGet("/tollPayment/get-invoice-details", (string dailyPaymentId, string us
     }).ToList());
 });
 
-// The processing result: "unprocessed" on the first read after update-payment-info, then the charge.
+// The processing result: "unprocessed" on the first read after update-payment-info, which charges the
+// payment once and stores the outcome that later reads answer.
 app.MapPost("/TollPayment/get-payments-by-id", async (HttpContext c) =>
 {
     var ids = await Body<List<string>>(c.Request);
@@ -440,7 +428,8 @@ app.MapPost("/TollPayment/get-payments-by-id", async (HttpContext c) =>
     foreach (var payment in db.Payments.Where(x => ids.Contains(x.Id)))
     {
         results.Add(new { payment.Id, Details = Outcome(payment, "unprocessed") });
-        payment.Charged |= payment.Queued;
+        if (payment.Queued)
+            payment.Details = Charge(payment);
         payment.Queued = false;
     }
     return Answer(results);
@@ -616,7 +605,8 @@ class Payment
     public DateTime DateDeployed { get; set; }
     public bool Complete { get; set; }
     public bool Queued { get; set; }
-    public bool Charged { get; set; }
+    // The processing result: seeded, then the outcome of the last charge.
+    public string Details { get; set; } = "";
 }
 
 class Invoice
