@@ -231,16 +231,16 @@ public class BookingModel
 
             var responseContent = await response.Content.ReadAsStringAsync(cToken);
             var result = JsonConvert.DeserializeObject<APIResponse<Tuple<string, string>>>(responseContent);
+            problem = new Tuple<string, string, bool>(
+                    result?.Reason == APIReasons.BookingDuplicate ? "You already have a booking request for this car" :
+                    result?.Reason == APIReasons.CarAlreadyTaken ? "You already start the chat with a host" : "Something went wrong",
+                    string.Empty, false
+                    );
+
             if (result?.Result == null)
             {
                 throw new Exception("Error in reservation request");
             }
-
-            problem = new Tuple<string, string, bool>(
-                    result.Reason == APIReasons.BookingDuplicate ? "You already have a booking request for this car" :
-                    result.Reason == APIReasons.CarAlreadyTaken ? "You already start the chat with a host" : "Something went wrong",
-                    string.Empty, false
-                    );
 
             return new Tuple<string, string, bool>(result.Result.Item1, result.Result.Item2, true);
         }

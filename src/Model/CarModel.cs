@@ -182,8 +182,10 @@ namespace DalroDex.Model
                 car.Id = result?.Result.Id ?? string.Empty;
 
 
-                // Upload images
-                return (await UploadImageAsync(mainPic, car.Id)).IsSuccess;
+                // Upload images. The car is stored once it has an id; a failed image upload shows
+                // its own message but does not change what this method returns.
+                await UploadImageAsync(mainPic, car.Id);
+                return !string.IsNullOrEmpty(car.Id);
             }
             catch (HttpRequestException ex)
             {

@@ -20,7 +20,7 @@ namespace DalroDex.Model
         /// </summary>
         internal async Task<List<VerraTollDailyPaymentInfoRequest>> GetTollFailedPaymentsAsync(string userId)
         {
-            string baseUrl = Singleton.BaseUrl + $"/TollPayment/get-failed-payments?{userId}";
+            string baseUrl = Singleton.BaseUrl + $"/TollPayment/get-failed-payments?userId={userId}";
 
             using (var client = new HttpClient())
             {
@@ -65,7 +65,7 @@ namespace DalroDex.Model
         /// </summary>
         internal async Task<List<VerraTollDailyPaymentDTO>> GetTollCompletePaymentsAsync(string userId)
         {
-            string baseUrl = Singleton.BaseUrl + $"/TollPayment/get-complete-payments?{userId}";
+            string baseUrl = Singleton.BaseUrl + $"/TollPayment/get-complete-payments?userId={userId}";
 
             using (var client = new HttpClient())
             {
@@ -102,10 +102,9 @@ namespace DalroDex.Model
 
         internal async Task<List<VerraTollDailyInvoiceDTO>> GetTollInvoiceAsync(string vin, DateTime dateInvoiceDeployed, string dailyPaymentId, string userId)
         {
-            // dateInvoiceDeployed is rendered by DateTime's default ToString in the current
-            // culture. None of the four values is URL-encoded, so the server receives them exactly
-            // as formatted here.
-            string baseUrl = $"{Singleton.BaseUrl}/tollPayment/get-invoice-details?vin={vin}&dateInvoiceDeployed={dateInvoiceDeployed}&dailyPaymentId={dailyPaymentId}&userId={userId}";
+            // dateInvoiceDeployed is sent in the invariant round-trip form and URL-encoded. The
+            // other three values are not encoded, so the server receives them exactly as given.
+            string baseUrl = $"{Singleton.BaseUrl}/tollPayment/get-invoice-details?vin={vin}&dateInvoiceDeployed={Uri.EscapeDataString(dateInvoiceDeployed.ToString("o", System.Globalization.CultureInfo.InvariantCulture))}&dailyPaymentId={dailyPaymentId}&userId={userId}";
 
             using (var client = new HttpClient())
             {
@@ -146,7 +145,7 @@ namespace DalroDex.Model
         /// </summary>
         internal async Task<List<VerraTollDailyPaymentDTO>> GetTollProcessedPaymentsAsync(List<string> dailyPaymentIdList)
         {
-            string baseUrl = $"{Singleton.BaseUrl}/TollPayment/get-payments-by-id?{dailyPaymentIdList}";
+            string baseUrl = $"{Singleton.BaseUrl}/TollPayment/get-payments-by-id";
 
             using (var client = new HttpClient())
             {
@@ -193,7 +192,7 @@ namespace DalroDex.Model
         /// </summary>
         internal async Task<List<VerraTollDailyPaymentProcessRequest>> GetTollProcessedPaymentsByIdListAsync(List<string> dailyPaymentIdList)
         {
-            string baseUrl = $"{Singleton.BaseUrl}/TollPayment/get-payments-by-paymentIdList?{dailyPaymentIdList}";
+            string baseUrl = $"{Singleton.BaseUrl}/TollPayment/get-payments-by-paymentIdList";
 
             using (var client = new HttpClient())
             {

@@ -178,7 +178,7 @@ namespace DalroDex.Model
         /// </summary>
         internal async Task<PelvetoUser> GetUserAsync(string email)
         {
-            string baseUrl = Singleton.BaseUrl + $"/Users/GetByEmail/" + email;
+            string baseUrl = Singleton.BaseUrl + $"/Users/GetByEmail/" + Uri.EscapeDataString(email);
 
             using (var client = new HttpClient())
             {

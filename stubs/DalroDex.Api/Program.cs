@@ -378,11 +378,9 @@ app.MapPost("/tollPayment/registration-payment", async (HttpContext c) =>
     return Answer(true);
 });
 
-// The list calls take the user id as the bare query string: get-failed-payments?{userId}.
-app.MapGet("/TollPayment/get-failed-payments", (HttpContext c) =>
+app.MapGet("/TollPayment/get-failed-payments", (string userId) =>
 {
-    var ownerId = c.Request.QueryString.Value?.TrimStart('?');
-    return Answer(db.Payments.Where(x => x.OwnerId == ownerId && !x.Complete).Select(x =>
+    return Answer(db.Payments.Where(x => x.OwnerId == userId && !x.Complete).Select(x =>
     {
         var car = CarById(x.CarId)!;
         var payer = UserById(x.PayerId)!;
@@ -394,10 +392,9 @@ app.MapGet("/TollPayment/get-failed-payments", (HttpContext c) =>
     }).ToList());
 });
 
-app.MapGet("/TollPayment/get-complete-payments", (HttpContext c) =>
+app.MapGet("/TollPayment/get-complete-payments", (string userId) =>
 {
-    var ownerId = c.Request.QueryString.Value?.TrimStart('?');
-    return Answer(db.Payments.Where(x => x.OwnerId == ownerId && x.Complete).Select(x =>
+    return Answer(db.Payments.Where(x => x.OwnerId == userId && x.Complete).Select(x =>
     {
         var car = CarById(x.CarId)!;
         return new { x.Id, PaymentFlowId = x.PayerId, car.VIN, PlateNumber = car.CarPlateNumber, Total = x.Amount, DateCreated = x.DateDeployed, x.Details };

@@ -1,5 +1,6 @@
 using DalroDex.Core;
 using DalroDex.Core.Entity;
+using Newtonsoft.Json;
 
 // Several tests switch Singleton flags that Car reads, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -108,6 +109,15 @@ public class CarTests
 
         car.PlateNumber = null;
         Assert.Equal(string.Empty, car.PlateNumber);
+    }
+
+    [Fact]
+    public void State_IsReadBackFromJson_ThoughItComesBeforeCity()
+    {
+        var json = JsonConvert.SerializeObject(new Car { City = new City { Name = "Albany", StateId = "NY" }, State = new StateInfo { Abbreviation = "NY" } });
+
+        var car = JsonConvert.DeserializeObject<Car>(json)!;
+        Assert.Equal(("NY", "NY"), (car.State.Abbreviation, car.City.StateId));
     }
 
     [Theory]

@@ -88,9 +88,11 @@ public class Car : BaseModel
           set
           {
                SetProperty(ref _state, value);
-               // City must already be set and the new value must be non-null, or this line throws.
-               // It keeps City.StateId equal to the selected state's abbreviation.
-               City.StateId = _state.Abbreviation;
+               // It keeps City.StateId equal to the selected state's abbreviation once City is set.
+               // JSON reads State before City, whose own StateId then comes with it. The new value
+               // must be non-null, or this line throws.
+               if (City != null)
+                    City.StateId = _state.Abbreviation;
           }
      }
      public EnumRentalType RentalType { get => _rentalType; set => SetProperty(ref _rentalType, value); }
