@@ -17,7 +17,13 @@ public partial class WindowStripeView : Window
 	{
 		InitializeComponent();
 		_url = url;
-		InitializeAsync();
+		_ = InitializeAsync().ContinueWith(t =>
+		{
+			if (t.Exception is not null)
+			{
+				MessageBox.Show("Failed to open the card page.\r" + t.Exception.InnerException?.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+			}
+		}, TaskScheduler.FromCurrentSynchronizationContext());
 	}
 
 	private async Task InitializeAsync()

@@ -57,6 +57,13 @@ namespace DalroDex.ViewModel
 
         private async Task SaveCar()
         {
+            // No car is loaded for a new id, or while the load runs or after it failed.
+            if (string.IsNullOrWhiteSpace(Car?.Id))
+            {
+                MessageBox.Show("Failed to save car.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
+
             // Terms are always marked accepted before mapping, so every saved request carries
             // TermsAndConditions = true.
             Car.TermsAndConditions = true;

@@ -292,8 +292,14 @@ public class CarViewModel : ObservableObject {
         DataSourceTaskedVehicles.CollectionChanged += DataSource_CollectionChanged;
         DataSourceAssignedVehicles.CollectionChanged += DataSource_CollectionChanged;
 
-        // Inits
-        InitializeAsync();
+        // Inits. A failed load clears the busy flags and is shown once the task ends.
+        _ = InitializeAsync().ContinueWith(t => {
+            if (t.Exception is not null) {
+                Singleton.Instance.IsBusy = false;
+                Singleton.Instance.CarListingIsLoading = false;
+                _ = MessageBox.Show("Failed to load the car listing.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            }
+        }, TaskScheduler.FromCurrentSynchronizationContext());
     }
 
     /// <summary>
@@ -313,7 +319,7 @@ public class CarViewModel : ObservableObject {
         await Task.WhenAll(carTypesTask, brandsTask, insurancesTask, fullInsuranceTask);
 
         // load all cars
-        LoadCarListing();
+        await LoadCarListing();
     }
 
     /// <summary>

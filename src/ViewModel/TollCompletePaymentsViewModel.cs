@@ -91,9 +91,15 @@ namespace DalroDex.ViewModel
 
         public TollCompletePaymentsViewModel()
         {
-            // Not awaited. An exception from InitializeAsync, including the missing-owner check,
-            // ends up in the discarded task and is not thrown here.
-            _ = InitializeAsync();
+            // Not awaited. An exception from InitializeAsync, including the missing-owner check, is
+            // shown once the task ends.
+            _ = InitializeAsync().ContinueWith(t =>
+            {
+                if (t.Exception is not null)
+                {
+                    MessageBox.Show("Failed to load the completed toll payments.\r" + t.Exception.InnerException?.Message, "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private async Task InitializeAsync()
@@ -117,8 +123,14 @@ namespace DalroDex.ViewModel
         {
             var data = await _model.GetTollInvoiceAsync(vin, dateInvoiceDeployed, dailyPaymentId, driverEmailAddress);
 
-            // Needs at least one row, because every header field is taken from the first row. A
-            // blank first name gives "n/a" even when a last name exists.
+            // Every header field is taken from the first row, so with no rows only the list is
+            // emptied. A blank first name gives "n/a" even when a last name exists.
+            if (data.Count == 0)
+            {
+                TollInvoiceDataSource = [];
+                return;
+            }
+
             DriverName = (!string.IsNullOrWhiteSpace(data[0].DriverFirstName?.Trim()))
                 ? data[0].DriverFirstName?.Trim() + " " + data[0].DriverLastName?.Trim()
                 : "n/a";
@@ -156,6 +168,12 @@ namespace DalroDex.ViewModel
             VerraTollDailyPaymentDTO temp = this.SelectedTollCompletePayment;
 
             await LoadTollInvoicesAsync(temp.VIN, temp.DateCreated, temp.Id, temp.PaymentFlowId);
+
+            // No invoice rows: there is nothing to show.
+            if (TollInvoiceDataSource.Count == 0)
+            {
+                return;
+            }
 
             // Created after the load so the control, bound to this view model, shows the fields
             // just set.

@@ -396,12 +396,17 @@ public class TollFailedPaymentViewModel : ObservableObject
 	}
 
 	/// <summary>
-	/// Driver details come from the first invoice row only. An empty result throws at index 0. A
-	/// missing first name gives "n/a" even when a last name exists.
+	/// Driver details come from the first invoice row only; an empty result leaves them as they
+	/// were. A missing first name gives "n/a" even when a last name exists.
 	/// </summary>
 	private async Task<List<VerraTollDailyInvoiceDTO>> GetInvoicePayerInfo(string vin, DateTime dateInvoiceDeployed, string dailyPaymentId, string userId)
 	{
 		var getInvoiceData = await _tollPaymentModel.GetTollInvoiceAsync(vin, dateInvoiceDeployed, dailyPaymentId, userId);
+
+		if (getInvoiceData.Count == 0)
+		{
+			return getInvoiceData;
+		}
 
 		DriverName = (!string.IsNullOrWhiteSpace(getInvoiceData[0].DriverFirstName?.Trim()))
 			? getInvoiceData[0].DriverFirstName?.Trim() + " " + getInvoiceData[0].DriverLastName?.Trim()
@@ -446,6 +451,12 @@ public class TollFailedPaymentViewModel : ObservableObject
 		var payItem = SelectedTollFailedPayment;
 
 		await LoadTollInvoicesAsync(payItem.VIN, payItem.InvoiceDateDeployed, payItem.DailyPaymentId, payItem.PaymentFlowId);
+
+		// No invoice rows: there is nothing to show.
+		if (TollInvoiceDataSource.Count == 0)
+		{
+			return;
+		}
 
 		var invoiceControl = new InvoiceDetailsControl(this) { Padding = new(10) };
 
@@ -1082,7 +1093,8 @@ public class TollFailedPaymentViewModel : ObservableObject
 
 		if (success)
 		{
-			await GetTollPaymentCards();
+			await GetTollPaymentCards(_paidBy == "renter" ? renterId : null);
+			CardRenterViewList = [.. _cardList];
 		}
 
 		return success;
@@ -1101,9 +1113,9 @@ public class TollFailedPaymentViewModel : ObservableObject
 			SelectedTollFailedPayment.DailyPaymentId,
 			SelectedTollFailedPayment.PaymentFlowId);
 
-		if (CardRenterViewList.Count == 1 && !CardRenterViewList[0].IsActive)
+		if (_cardList.Count == 1 && !_cardList[0].IsActive)
 		{
-			await ApplyActiveCard(CardRenterViewList[0]);
+			await ApplyActiveCard(_cardList[0]);
 		}
 
 		CardRenterViewList = [.. _cardList];

@@ -395,8 +395,7 @@ namespace DalroDex.ViewModel
 
                 await GetUserAsync();
 
-                // This path is also reached after a successful creation when no card is listed,
-                // and the message then shows response.Message.
+                // With no card listed, the buttons stay as the lookup left them.
                 if (CardRenterViewList.Count > 0)
                 {
                     await SetActiveRentersCard(CardRenterViewList[0]);
@@ -404,9 +403,9 @@ namespace DalroDex.ViewModel
                     NewUserButtonEnabled = false;
                     RequestReservationButtonEnabled = false;
                     CancelReservationButtonEnabled = false;
-
-                    return;
                 }
+
+                return;
             }
 
             var eror = response == null ? "Unknown." : response.Message;
@@ -833,9 +832,16 @@ namespace DalroDex.ViewModel
                 return;
             }
 
-            // The returned task is discarded, so the command completes without waiting for the
-            // card reload that follows the dialog.
-            _ = ShowStripCardRegistrationForm(link);
+            // The returned task is not awaited, so the command completes without waiting for the
+            // card reload that follows the dialog. A failed reload clears the busy flag and is shown.
+            _ = ShowStripCardRegistrationForm(link).ContinueWith(t =>
+            {
+                if (t.Exception is not null)
+                {
+                    Singleton.Instance.IsBusy = false;
+                    MessageBox.Show("Failed to load the cards.", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         /// <summary>
