@@ -23,9 +23,9 @@ public partial class TollCompletePaymentsControl : UserControl
             
             foreach (var item in CompletePaymentsDataGrid.SelectedItems)
             {
-                if (item is VerraTollDailyPaymentDTO tagVehicleBinding)
+                if (item is VerraTollDailyPaymentDTO payment)
                 {
-                    vm.SelectedTollCompletePayments.Add(tagVehicleBinding);
+                    vm.SelectedTollCompletePayments.Add(payment);
                 }
             }
 

@@ -23,9 +23,9 @@ public partial class TollFailedPaymentsControl : UserControl
             
             foreach (var item in FailedPaymentsDataGridNotAssigned.SelectedItems)
             {
-                if (item is VerraTollDailyPaymentInfoRequest tagVehicleBinding)
+                if (item is VerraTollDailyPaymentInfoRequest payment)
                 {
-                    vm.SelectedTollFailedPayments.Add(tagVehicleBinding);
+                    vm.SelectedTollFailedPayments.Add(payment);
                 }
             }
 
@@ -43,9 +43,9 @@ public partial class TollFailedPaymentsControl : UserControl
             
             foreach (var item in FailedPaymentsDataGridAssigned.SelectedItems)
             {
-                if (item is VerraTollDailyPaymentInfoRequest tagVehicleBinding)
+                if (item is VerraTollDailyPaymentInfoRequest payment)
                 {
-                    vm.SelectedTollAssignedFailedPayments.Add(tagVehicleBinding);
+                    vm.SelectedTollAssignedFailedPayments.Add(payment);
                 }
             }
 

@@ -54,7 +54,7 @@ namespace DalroDex.ViewModel
         {
         }
 
-        public IRelayCommand SignOutCommand => new RelayCommand(SighOut);
+        public IRelayCommand SignOutCommand => new RelayCommand(SignOut);
 
         public IRelayCommand CheckOrcaCommand => new RelayCommand(CheckOrca);
         public IAsyncRelayCommand<object> LoginCommand => new AsyncRelayCommand<object>( async (param) => await LoginCommandExecuteAsync(param));
@@ -149,7 +149,7 @@ namespace DalroDex.ViewModel
             OnPropertyChanged(nameof(Password));
         }
 
-        private void SighOut()
+        private void SignOut()
         {
             // Info shows whatever text the delete call returns.
             var info = this._orca.DeleteOrcaFile();

@@ -165,9 +165,9 @@ namespace DalroDex.ViewModel
             }
 
             // The call arguments are read from this reference before the await.
-            VerraTollDailyPaymentDTO temp = this.SelectedTollCompletePayment;
+            VerraTollDailyPaymentDTO payment = this.SelectedTollCompletePayment;
 
-            await LoadTollInvoicesAsync(temp.VIN, temp.DateCreated, temp.Id, temp.PaymentFlowId);
+            await LoadTollInvoicesAsync(payment.VIN, payment.DateCreated, payment.Id, payment.PaymentFlowId);
 
             // No invoice rows: there is nothing to show.
             if (TollInvoiceDataSource.Count == 0)

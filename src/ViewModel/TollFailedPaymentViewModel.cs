@@ -363,8 +363,7 @@ public class TollFailedPaymentViewModel : ObservableObject
 
 		TollFailedPaymentsDataSource.Clear();
 		TollFailedPaymentsAssignedDataSource.Clear();
-		var query = Singleton.Instance.OwnerId;
-		_dataSource = await _tollPaymentModel.GetTollFailedPaymentsAsync(query);
+		_dataSource = await _tollPaymentModel.GetTollFailedPaymentsAsync(Singleton.Instance.OwnerId);
 
 		foreach (var item in _dataSource)
 		{
@@ -418,20 +417,20 @@ public class TollFailedPaymentViewModel : ObservableObject
 			? getInvoiceData[0].DriverEmailAddress!.Trim()
 			: "n/a";
 
-		var noAddr = "n/a";
+		var address = "n/a";
 
 		// Address2 is appended only when present. City, state and zip follow, separated by commas.
 		if (!string.IsNullOrWhiteSpace(getInvoiceData[0].Address1))
 		{
-			noAddr = string.IsNullOrWhiteSpace(getInvoiceData[0].Address2?.Trim())
+			address = string.IsNullOrWhiteSpace(getInvoiceData[0].Address2?.Trim())
 				? getInvoiceData[0].Address1?.Trim()
 				: getInvoiceData[0].Address1?.Trim() + " " + getInvoiceData[0].Address2?.Trim();
 
-			DriverAddress = $"{noAddr}, {getInvoiceData[0].City?.Trim()}, {getInvoiceData[0].State?.Trim()}, {getInvoiceData[0].Zip?.Trim()}";
+			DriverAddress = $"{address}, {getInvoiceData[0].City?.Trim()}, {getInvoiceData[0].State?.Trim()}, {getInvoiceData[0].Zip?.Trim()}";
 		}
 		else
 		{
-			DriverAddress = noAddr;
+			DriverAddress = address;
 		}
 
 		return getInvoiceData;
@@ -608,11 +607,11 @@ public class TollFailedPaymentViewModel : ObservableObject
 		var isRenterUnique = true;
 		HashSet<string> renterIdSet = [];
 
-		foreach (var pItem in paymentList)
+		foreach (var payment in paymentList)
 		{
 			if (paidBy == "owner")
 			{
-				pItem.PaymentFlowId = Singleton.Instance.OwnerId;
+				payment.PaymentFlowId = Singleton.Instance.OwnerId;
 			}
 			else
 			{
@@ -622,9 +621,9 @@ public class TollFailedPaymentViewModel : ObservableObject
 					// different renter.
 					if (renterIdSet.Count == 0)
 					{
-						renterIdSet.Add(pItem.PaymentFlowId);
+						renterIdSet.Add(payment.PaymentFlowId);
 					}
-					else if (renterIdSet.Add(pItem.PaymentFlowId))
+					else if (renterIdSet.Add(payment.PaymentFlowId))
 					{
 						isRenterUnique = false;
 					}
@@ -886,7 +885,7 @@ public class TollFailedPaymentViewModel : ObservableObject
 
 		foreach (var card in cardsList)
 		{
-			var xItem = new CardView
+			var cardView = new CardView
 			{
 				Brand = card.Brand.ToUpper(),
 				Last4 = card.Last4,
@@ -895,16 +894,16 @@ public class TollFailedPaymentViewModel : ObservableObject
 				StripePaymentMethodId = card.StripePaymentMethodId
 			};
 
-			_cardList.Add(xItem);
+			_cardList.Add(cardView);
 
 			if (card.IsActive)
 			{
-				SelectedCard = xItem;
+				SelectedCard = cardView;
 			}
 		}
 	}
 
-	private void ShowStripCardRegistrationForm(string link)
+	private void ShowStripeCardRegistrationForm(string link)
 	{
 		var frm = new WindowStripeView(link);
 		frm.ShowDialog();
@@ -941,7 +940,7 @@ public class TollFailedPaymentViewModel : ObservableObject
 			return;
 		}
 
-		ShowStripCardRegistrationForm(link);
+		ShowStripeCardRegistrationForm(link);
 	}
 
 	/// <summary>
@@ -975,12 +974,12 @@ public class TollFailedPaymentViewModel : ObservableObject
 
 		cardView.IsActive = true;
 
-		var activeStripCardId = _cardList
+		var activeStripeCardId = _cardList
 			.Where(x => x.IsActive)
 			.Select(x => x.StripePaymentMethodId)
 			.FirstOrDefault();
 
-		if (string.IsNullOrWhiteSpace(activeStripCardId))
+		if (string.IsNullOrWhiteSpace(activeStripeCardId))
 		{
 			MessageBox.Show("Failed to get active card.", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
 			return false;
@@ -1088,8 +1087,8 @@ public class TollFailedPaymentViewModel : ObservableObject
 		}
 
 		// The key is "paymentMethodId~id", where id is the renter's PaymentFlowId or the owner id.
-		var query = SelectedCard.StripePaymentMethodId + "~" + renterId;
-		var success = await _bookingModel.RemoveRenterCardAsync(query, renterId, default, true);
+		var cardKey = SelectedCard.StripePaymentMethodId + "~" + renterId;
+		var success = await _bookingModel.RemoveRenterCardAsync(cardKey, renterId, default, true);
 
 		if (success)
 		{

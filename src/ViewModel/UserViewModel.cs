@@ -408,9 +408,9 @@ namespace DalroDex.ViewModel
                 return;
             }
 
-            var eror = response == null ? "Unknown." : response.Message;
+            var error = response == null ? "Unknown." : response.Message;
 
-            MessageBox.Show($"Failed to create new user.\rError: {eror}", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
+            MessageBox.Show($"Failed to create new user.\rError: {error}", "Error", MessageBoxButton.OK, MessageBoxImage.Error);
 
             NewUserButtonEnabled = true;
             RequestReservationButtonEnabled = false;
@@ -475,15 +475,15 @@ namespace DalroDex.ViewModel
             
             if (userExists)
             {
-                var hUser = await _userModel.GetUserAsync(Email);
+                var user = await _userModel.GetUserAsync(Email);
 
-                AssignData(hUser);
+                AssignData(user);
 
                 Info = "Found existing user";
 
                 NewUserButtonEnabled = false;
                 
-                var booking = await _bookingModel.GetActiveBookingByRenterIdAsync(hUser.Id);
+                var booking = await _bookingModel.GetActiveBookingByRenterIdAsync(user.Id);
 
                 if (booking is not null && booking.Id is not null)
                 {
@@ -628,9 +628,7 @@ namespace DalroDex.ViewModel
 
                 Info = "Reservation request sent successfully.\rApprove reservation is in progress...";
                 
-                string bookingIdCopy = bookingId;
-                
-                await ReservationApproveRequest(bookingIdCopy);
+                await ReservationApproveRequest(bookingId);
             }
             else
             {
@@ -643,9 +641,7 @@ namespace DalroDex.ViewModel
 
         private async Task ReservationApproveRequest(string newBookingId)
         {
-            var ownerIdCopy = Id;
-
-            var approveResult = await _bookingModel.ApproveBookingRequestAsync(newBookingId, ownerIdCopy, UserRole.Owner, EPaymentPlatform.Cash);
+            var approveResult = await _bookingModel.ApproveBookingRequestAsync(newBookingId, Id, UserRole.Owner, EPaymentPlatform.Cash);
 
             if (!approveResult.IsSuccess)
             {
@@ -671,9 +667,7 @@ namespace DalroDex.ViewModel
 
                 Info = "Reservation request approved insurance successfully.\r\rApprove insurance is in progress...";
 
-                string bookingIdCopy = newBookingId;
-
-                await ReservationInsuranceApproveRequest(bookingIdCopy);
+                await ReservationInsuranceApproveRequest(newBookingId);
             }
         }
 
@@ -804,7 +798,7 @@ namespace DalroDex.ViewModel
             return cardList;
         }
 
-        private async Task ShowStripCardRegistrationForm(string link)
+        private async Task ShowStripeCardRegistrationForm(string link)
         {
             var stripeView = new WindowStripeView(link);
             stripeView.ShowDialog();
@@ -834,7 +828,7 @@ namespace DalroDex.ViewModel
 
             // The returned task is not awaited, so the command completes without waiting for the
             // card reload that follows the dialog. A failed reload clears the busy flag and is shown.
-            _ = ShowStripCardRegistrationForm(link).ContinueWith(t =>
+            _ = ShowStripeCardRegistrationForm(link).ContinueWith(t =>
             {
                 if (t.Exception is not null)
                 {
@@ -872,29 +866,29 @@ namespace DalroDex.ViewModel
             {
                 if (!CardRenterViewList[0].IsActive)
                 {
-                    var result1 = await ApplyActiveRenterCard(cardView);
+                    var applied = await ApplyActiveRenterCard(cardView);
 
                     Singleton.Instance.IsBusy = false;
 
-                    return result1;
+                    return applied;
                 }
             }
 
             // Local flags change before the server call. On success the list is reloaded from the
             // server; on failure the local flags stay as set here.
-            foreach (var jetCard in CardRenterViewList)
+            foreach (var card in CardRenterViewList)
             {
-                jetCard.IsActive = false;
+                card.IsActive = false;
             }
             
             cardView.IsActive = true;
 
             // The chosen card is the only active entry at this point, so this yields its payment
             // method id. A blank id stops the flow before the server call.
-            var tempIdirov = CardRenterViewList.Where(x => x.IsActive)
-                                               .Select(x => x.StripePaymentMethodId)
-                                               .FirstOrDefault();
-            if (string.IsNullOrWhiteSpace(tempIdirov))
+            var activeCardId = CardRenterViewList.Where(x => x.IsActive)
+                                                 .Select(x => x.StripePaymentMethodId)
+                                                 .FirstOrDefault();
+            if (string.IsNullOrWhiteSpace(activeCardId))
             {
                 Singleton.Instance.IsBusy = false;
 
@@ -903,11 +897,11 @@ namespace DalroDex.ViewModel
                 return false;
             }
             
-            var result2 = await ApplyActiveRenterCard(cardView);
+            var result = await ApplyActiveRenterCard(cardView);
             
             Singleton.Instance.IsBusy = false;
 
-            return result2;
+            return result;
         }
 
         // apply active
@@ -960,8 +954,8 @@ namespace DalroDex.ViewModel
                 return false;
             }
 
-            var stripeIdFor = SelectedCard.StripePaymentMethodId + "~" + Id;
-            var success = await _bookingModel.RemoveRenterCardAsync(stripeIdFor, Id);
+            var cardKey = SelectedCard.StripePaymentMethodId + "~" + Id;
+            var success = await _bookingModel.RemoveRenterCardAsync(cardKey, Id);
 
             if (success)
             {
