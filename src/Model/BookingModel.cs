@@ -496,8 +496,8 @@ public class BookingModel
                 throw new Exception("Error get payment card failed");
             }
 
-            var deserUrl = Aes.Decrypt(result.Result.Hash, userId);
-            return NormalizeUrl(deserUrl);
+            var decryptedUrl = Aes.Decrypt(result.Result.Hash, userId);
+            return NormalizeUrl(decryptedUrl);
         }
         catch (JsonException jsonEx)
         {

@@ -53,9 +53,9 @@ namespace DalroDex.Model
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // A null response yields an empty list. A null Result makes Select throw, and the
                 // general catch below also turns that into an empty list.
-                var CarRental = JsonConvert.DeserializeObject<APIResponse<List<CarItemResponse>>>(jsonString)?.Result.Select(x => new Car(x)).ToList();
+                var cars = JsonConvert.DeserializeObject<APIResponse<List<CarItemResponse>>>(jsonString)?.Result.Select(x => new Car(x)).ToList();
 
-                return CarRental ?? [];
+                return cars ?? [];
             }
             catch (HttpRequestException ex)
             {
@@ -95,9 +95,9 @@ namespace DalroDex.Model
                 var jsonString = await response.Content.ReadAsStringAsync();
                 // This matches GetCarListingAllAsync but reads CarDetailsResponse items, so each
                 // Car is built from the detailed shape.
-                var CarRental = JsonConvert.DeserializeObject<APIResponse<List<CarDetailsResponse>>>(jsonString)?.Result.Select(x => new Car(x)).ToList();
+                var cars = JsonConvert.DeserializeObject<APIResponse<List<CarDetailsResponse>>>(jsonString)?.Result.Select(x => new Car(x)).ToList();
 
-                return CarRental ?? [];
+                return cars ?? [];
             }
             catch (HttpRequestException ex)
             {
@@ -125,10 +125,10 @@ namespace DalroDex.Model
                 var response = await client.GetAsync(url);
                 response.EnsureSuccessStatusCode();
                 var jsonString = await response.Content.ReadAsStringAsync();
-                var card = JsonConvert.DeserializeObject<APIResponse<CarDetailsResponse>>(jsonString);
+                var carResponse = JsonConvert.DeserializeObject<APIResponse<CarDetailsResponse>>(jsonString);
 
                 // A body that deserializes to null yields an empty Car rather than null.
-                return card != null ? new Car(card.Result) : new Car();
+                return carResponse != null ? new Car(carResponse.Result) : new Car();
             }
             catch (JsonException ex)
             {
@@ -439,10 +439,10 @@ namespace DalroDex.Model
                 var response = await client.GetAsync(url);
                 response.EnsureSuccessStatusCode();
                 var jsonString = await response.Content.ReadAsStringAsync();
-                var response2 = JsonConvert.DeserializeObject<APIResponse<List<string>>>(jsonString);
+                var brands = JsonConvert.DeserializeObject<APIResponse<List<string>>>(jsonString);
 
                 // A null body or Result gives an empty list.
-                return response2?.Result ?? [];
+                return brands?.Result ?? [];
 
             }
             catch (HttpRequestException ex)
@@ -516,7 +516,7 @@ namespace DalroDex.Model
                 CarModel = car.Model,
 
                 // UI Fields
-                Year = car.IsMonthlyCar ? 0 : (int)(car.Year ?? 0),
+                Year = car.IsMonthlyCar ? 0 : car.Year ?? 0,
                 Color = car.Color,
                 InteriorColor = car.InteriorColor,
 
@@ -563,12 +563,11 @@ namespace DalroDex.Model
                 // The address uses the city's StateId rather than a state name, with single spaces
                 // between the parts. Blank parts leave doubled spaces in the string.
                 string fullAddress = $"{car.Address1} {car.City.Name} {car.City.StateId} {car.Zip}";
-                // Any failure here, whether in the lookup or in converting its result, falls
-                // through to the car's stored coordinates. Saving therefore never stops on
-                // geocoding.
+                // Any failure of the lookup falls through to the car's stored coordinates. Saving
+                // therefore never stops on geocoding.
                 var (latitude, longitude) = await new GeoCoordinates().GetCoordinatesFromAddress(fullAddress);
-                request.Latitude = Convert.ToDouble(latitude);
-                request.Longitude = Convert.ToDouble(longitude);
+                request.Latitude = latitude;
+                request.Longitude = longitude;
             }
             catch (Exception)
             {
@@ -617,9 +616,9 @@ namespace DalroDex.Model
                 response.EnsureSuccessStatusCode();
 
                 var jsonString = await response.Content.ReadAsStringAsync();
-                var car = JsonConvert.DeserializeObject<APIResponse<List<CarDetailsResponse>>>(jsonString)?.Result.Select(x => new Car(x)).ToList();
+                var cars = JsonConvert.DeserializeObject<APIResponse<List<CarDetailsResponse>>>(jsonString)?.Result.Select(x => new Car(x)).ToList();
 
-                return car ?? [];
+                return cars ?? [];
             }
             catch (HttpRequestException ex)
             {

@@ -148,7 +148,7 @@ public class CarViewModel : ObservableObject {
     public List<CarType> CarAdjustedTypes => [.. _carTypes.Where(x => !x.Id.Contains("B1046D77-B9C5-46FE-B6B8-2A1B0088FD00") &&
                                                                       !x.Id.Contains("B3BFC733-682F-47DB-8B57-572FE9491FAC") &&
                                                                       !x.Id.Contains("ce9482df-61db-4b0a-9288-ceb33d5e748e") &&
-                                                                      !x.Id.Contains("E4F089DA-5CF3-4383-BD8D-BFFFCF18ECCC"))];
+                                                                      !x.Id.Contains(TlcPlateId))];
 
     public List<string> InteriorColors { get; } = ["Gray", "Black", "White"];
 
@@ -376,16 +376,16 @@ public class CarViewModel : ObservableObject {
 
     private void DataSource_CollectionChanged(object? sender, NotifyCollectionChangedEventArgs e) {
         if (e.NewItems != null) {
-            foreach (object? item in e.NewItems) {
+            foreach (Car item in e.NewItems) {
                 // Clear() raises Reset with no OldItems, so a row added again is unsubscribed first.
-                ((Car)item).PropertyChanged -= Record_PropertyChanged;
-                ((Car)item).PropertyChanged += Record_PropertyChanged;
+                item.PropertyChanged -= Record_PropertyChanged;
+                item.PropertyChanged += Record_PropertyChanged;
             }
         }
 
         if (e.OldItems != null) {
-            foreach (object? item in e.OldItems) {
-                ((Car)item).PropertyChanged -= Record_PropertyChanged;
+            foreach (Car item in e.OldItems) {
+                item.PropertyChanged -= Record_PropertyChanged;
             }
         }
     }
@@ -830,7 +830,7 @@ public class CarViewModel : ObservableObject {
         }
 
         // Get last booking info
-        List<BookingsDTO> bookingsList = await _bookingModel.GetBookingsOfCarAsync(SelectedItemRow.Id, 2);
+        List<BookingsDTO> bookingsList = await _bookingModel.GetBookingsOfCarAsync(SelectedItemRow.Id, (int)RentalType.Daily);
         // bookingsList[0] is the booking whose dates are shown and which is cancelled.
         if (bookingsList.Count == 0) {
             string cancelErrorHeader = "Cancel Reservation Failed, Error: no booking found for Plates: " + SelectedItemRow.PlateNumber;
@@ -1345,8 +1345,6 @@ public class CarViewModel : ObservableObject {
     private void NewPlateRow() {
         PlateGridEnabled = false;
 
-        TimeZoneInfo easternTimeZone = TimeZoneInfo.FindSystemTimeZoneById("Eastern Standard Time");
-
         City? city = null;
         StateInfo? stateInfo = null;
         string? address1 = null, address2 = null, zipCode = null, phone = null;
@@ -1372,7 +1370,7 @@ public class CarViewModel : ObservableObject {
             Abbreviation = DefaultState
         };
 
-        var newPlatCar = new Car {
+        var newPlateCar = new Car {
             Id = NewRowValue,
             ImageURL = GetImagePath("TlcPlate.png"),
             IsGoingToDelete = false,
@@ -1403,15 +1401,15 @@ public class CarViewModel : ObservableObject {
         };
 
         // Injects the insurance info selected by the user.
-        newPlatCar.Insurance = SelectedItemRow?.Insurance is null
+        newPlateCar.Insurance = SelectedItemRow?.Insurance is null
             ? new CarInsurance()
             : new CarInsurance { Id = SelectedItemRow.Insurance.Id, Name = SelectedItemRow.Insurance.Name };
-        newPlatCar.FullCoverageInsurance = SelectedItemRow?.FullCoverageInsurance is null
+        newPlateCar.FullCoverageInsurance = SelectedItemRow?.FullCoverageInsurance is null
             ? new CarInsurance()
             : new CarInsurance { Id = SelectedItemRow.FullCoverageInsurance.Id, Name = SelectedItemRow.FullCoverageInsurance.Name };
 
-        _dataSource.Add(newPlatCar);
-        DataSourceTaskedPlates.Add(newPlatCar);
+        _dataSource.Add(newPlateCar);
+        DataSourceTaskedPlates.Add(newPlateCar);
 
         // Enable data details grid
         if (PlateListingGridDetailsVisibility == Visibility.Collapsed) {

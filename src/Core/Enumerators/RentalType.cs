@@ -1,7 +1,7 @@
 namespace DalroDex.Core.Enumerators;
 
 /// <summary>
-/// Rental period of a booking request; CarViewModel passes the same value as the literal 2.
+/// Rental period of a booking request and of a car's booking list.
 /// </summary>
 public enum RentalType
 {
